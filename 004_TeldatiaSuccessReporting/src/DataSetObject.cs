@@ -29,7 +29,7 @@ namespace Teldatia.Success.Reporting
         /// </summary>
         internal DataSetObject(System.Data.DataSet dataSet, string name)
         {
-            Tracing.TraceMessage("DataSetObject()", _traceName, TracingLevel.LOW);
+            Tracing.TraceMessage("DataSetObject()", _traceName, TracingLevel.Methods);
             _dataSet = dataSet;
             _name = name;
         }
@@ -48,11 +48,11 @@ namespace Teldatia.Success.Reporting
             {
                 Tracing.TraceMessage("ExportSchema({0})",
                                      _traceName,
-                                     TracingLevel.HIGH,
+                                     TracingLevel.Error,
                                      filename);
                 Tracing.TraceMessage("Fehler beim Erstellen des XML-Schemas: {0}",
                                      _traceName,
-                                     TracingLevel.HIGH,
+                                     TracingLevel.Error,
                                      ex.Message);
                 // Rethrown unchanged after tracing, unlike ReportGenerator, which wraps its
                 // errors.

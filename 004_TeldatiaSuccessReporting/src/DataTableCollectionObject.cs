@@ -46,11 +46,11 @@ namespace Teldatia.Success.Reporting
             {
                 Tracing.TraceMessage("Add({0})",
                                      _traceName,
-                                     TracingLevel.HIGH,
+                                     TracingLevel.Error,
                                      tableName);
                 Tracing.TraceMessage("Fehler beim Hinzufügen der DataTable: {0}",
                                      _traceName,
-                                     TracingLevel.HIGH,
+                                     TracingLevel.Error,
                                      ex.Message);
                 throw;
             }
@@ -76,11 +76,11 @@ namespace Teldatia.Success.Reporting
             {
                 Tracing.TraceMessage("GetAt({0}",
                                      _traceName,
-                                     TracingLevel.HIGH,
+                                     TracingLevel.Error,
                                      index.ToString());
                 Tracing.TraceMessage("Fehler beim auslesen der DataTable am Index {0}: {1}",
                                      _traceName,
-                                     TracingLevel.HIGH,
+                                     TracingLevel.Error,
                                      index.ToString(),
                                      ex.Message);
                 throw;
@@ -114,11 +114,11 @@ namespace Teldatia.Success.Reporting
             {
                 Tracing.TraceMessage("Remove({0})",
                                      _traceName,
-                                     TracingLevel.HIGH,
+                                     TracingLevel.Error,
                                      tableObject.Name);
                 Tracing.TraceMessage("Fehler beim entfernen der Tabelle {0} aus dem DataSet: {1}",
                                      _traceName,
-                                     TracingLevel.HIGH,
+                                     TracingLevel.Error,
                                      tableObject.Name,
                                      ex.Message);
                 throw;

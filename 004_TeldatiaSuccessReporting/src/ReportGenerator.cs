@@ -34,7 +34,7 @@ namespace Teldatia.Success.Reporting
 
         public ReportGenerator()
         {
-            Tracing.TraceMessage("ReportGenerator()", _traceName, TracingLevel.LOW);
+            Tracing.TraceMessage("ReportGenerator()", _traceName, TracingLevel.Methods);
             _report = new ReportDocument();
         }
 
@@ -91,16 +91,16 @@ namespace Teldatia.Success.Reporting
             }
             catch (Exception ex)
             {
-                Tracing.TraceMessage("CreateAndCheckReport({0}, {1}, {2}, {3}), {4}",
+                Tracing.TraceMessage("CreateAndCheckReport({0}, {1}, {2}, {3})",
                                      _traceName,
-                                     TracingLevel.HIGH,
+                                     TracingLevel.Error,
                                      reportPath,
                                      dataSet.Name,
                                      export.ToString(),
                                      exportPath);
                 Tracing.TraceMessage("Fehler beim erstellen der Berichtsdatei: {0}",
                                      _traceName,
-                                     TracingLevel.HIGH,
+                                     TracingLevel.Error,
                                      ex.Message);
                 // Callers only receive the message text; the inner exception is not attached.
                 throw new System.ApplicationException("Fehler beim Schreiben der Berichtsdatei - " + ex.Message);
@@ -148,14 +148,14 @@ namespace Teldatia.Success.Reporting
             }
             catch (Exception ex)
             {
-                Tracing.TraceMessage("SetUpReport({0}, {1}, {2})",
+                Tracing.TraceMessage("SetUpReport({0}, {1})",
                                      _traceName,
-                                     TracingLevel.HIGH,
+                                     TracingLevel.Error,
                                      reportPath,
                                      dataSet.Name);
                 Tracing.TraceMessage("Fehler beim Laden der Berichtsdatei: {0}",
                                      _traceName,
-                                     TracingLevel.HIGH,
+                                     TracingLevel.Error,
                                      ex.Message);
                 throw new System.ApplicationException("Fehler beim Laden der Berichtsdatei - " + ex.Message);
             }
