@@ -52,7 +52,7 @@ public abstract class MailTests : IDisposable
     [Fact]
     public void MailReachesTheServerWithAttachmentOrWithoutAndWithSmtpLogin()
     {
-        string attachment = Path.Combine(Path.GetTempPath(), "Anhang.txt");
+        string attachment = Path.Combine(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName, "Anhang.txt");
         File.WriteAllText(attachment, "Inhalt");
         Assert.Equal(1, Send("None", "", "absender@example.com", "empfaenger@example.com", new[] { attachment }));
         Assert.Equal(1, Send("SMTP", "geheim", "absender@example.com", "empfaenger@example.com", null));

@@ -135,23 +135,9 @@ public class ReportingTests
     [Fact]
     public void ShowReportOpensTheModalViewerWithTheReportText()
     {
-        string shown = null;
-        Timer timer = new Timer { Interval = 200 };
-        timer.Tick += (sender, e) =>
-        {
-            foreach (Form form in Application.OpenForms)
-            {
-                if (form is ReportViewerFrm)
-                {
-                    timer.Stop();
-                    shown = form.Controls[0].Text;
-                    form.Close();
-                    return;
-                }
-            }
-        };
-        timer.Start();
-        new ReportGenerator().ShowReport(TempFile(Template), Kunden());
+        Form viewer = ModalWindow.CloseWhenShown(() => new ReportGenerator().ShowReport(TempFile(Template), Kunden()));
+        Assert.IsType<ReportViewerFrm>(viewer);
+        string shown = viewer.Controls[0].Text;
         Assert.Contains("Kunden", shown);
         Assert.Contains("7\tMeier", shown);
     }

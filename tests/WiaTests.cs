@@ -45,20 +45,33 @@ public class WiaTests
     [Fact]
     public void WithoutSubscriberAnErrorBoxIsShownAndFalseReturned()
     {
-        string shown = null;
+        bool result = true;
+        Form box = ModalWindow.CloseWhenShown(() => result = new WiaAutomation().GetImageFromUI());
+        Assert.False(result);
+        Assert.Equal("Abbruch", box.Text);
+    }
+}
+
+static class ModalWindow
+{
+    /// <summary>
+    /// Makes a call that opens a modal window, closes that window once it shows, and returns it.
+    /// </summary>
+    public static Form CloseWhenShown(Action call)
+    {
+        Form shown = null;
         Timer timer = new Timer { Interval = 200 };
         timer.Tick += (sender, e) =>
         {
-            foreach (Form form in Application.OpenForms)
+            if (Application.OpenForms.Count > 0)
             {
                 timer.Stop();
-                shown = form.Text;
-                form.Close();
-                return;
+                shown = Application.OpenForms[0];
+                shown.Close();
             }
         };
         timer.Start();
-        Assert.False(new WiaAutomation().GetImageFromUI());
-        Assert.Equal("Abbruch", shown);
+        call();
+        return shown;
     }
 }
