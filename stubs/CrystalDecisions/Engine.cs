@@ -53,7 +53,7 @@ namespace CrystalDecisions.CrystalReports.Engine
         private ReportDefinition _reportDefinition;
         private DataSet _dataSource;
 
-        public virtual void Load(string filename)
+        public void Load(string filename)
         {
             XmlDocument xmlDoc = new XmlDocument();
             xmlDoc.Load(filename);
