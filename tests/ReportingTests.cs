@@ -135,9 +135,10 @@ public class ReportingTests
     [Fact]
     public void ShowReportOpensTheModalViewerWithTheReportText()
     {
-        Form viewer = ModalWindow.CloseWhenShown(() => new ReportGenerator().ShowReport(TempFile(Template), Kunden()));
+        string shown = null;
+        Form viewer = ModalWindow.CloseWhenShown(() => new ReportGenerator().ShowReport(TempFile(Template), Kunden()),
+            form => shown = form.Controls[0].Text);
         Assert.IsType<ReportViewerFrm>(viewer);
-        string shown = viewer.Controls[0].Text;
         Assert.Contains("Kunden", shown);
         Assert.Contains("7\tMeier", shown);
     }

@@ -75,9 +75,10 @@ public class SelriLinTests
     {
         byte[] header = new byte[2048];
         BitConverter.GetBytes(count).CopyTo(header, 0);
-        Encoding.ASCII.GetBytes(bezeichnung.PadRight(43)).CopyTo(header, 396);
-        Encoding.ASCII.GetBytes(gewerk.PadRight(15)).CopyTo(header, 482);
-        Encoding.ASCII.GetBytes(status.PadRight(25)).CopyTo(header, 729);
+        Encoding cp850 = Encoding.GetEncoding(850);
+        cp850.GetBytes(bezeichnung.PadRight(43)).CopyTo(header, 396);
+        cp850.GetBytes(gewerk.PadRight(15)).CopyTo(header, 482);
+        cp850.GetBytes(status.PadRight(25)).CopyTo(header, 729);
         string file = Path.GetTempFileName();
         File.WriteAllBytes(file, header);
         return file;
@@ -91,7 +92,7 @@ public class SelriLinTests
         ManualResetEvent stopped = new ManualResetEvent(false);
         thread.ProjectDetail += arg => details.Add(arg);
         thread.ThreadStopped += () => stopped.Set();
-        string first = ProjectFile(45, "Neubau Schule", "Elektro", "offen");
+        string first = ProjectFile(45, "Neubau Schulstraße", "Elektro", "offen");
         Assert.Equal(0, thread.AddProject(first));
         Assert.Equal(1, thread.AddProject(first + ".fehlt"));
         Assert.Equal(2, thread.AddProject(ProjectFile(52, "Umbau Halle", "Heizung", "abgeschlossen")));
@@ -100,10 +101,41 @@ public class SelriLinTests
         thread.Start();
         Assert.True(stopped.WaitOne(10000));
         Assert.Equal(2, details.Count);
-        Assert.Equal(new object[] { 0, first, 5, "Neubau Schule", "Elektro", "offen" },
+        Assert.Equal(new object[] { 0, first, 5, "Neubau Schulstraße", "Elektro", "offen" },
             new object[] { details[0].Index, details[0].Projekt, details[0].NumPositionen, details[0].Bezeichnung, details[0].Gewerk, details[0].Status });
         Assert.Equal(2, details[1].Index);
         Assert.Equal(12, details[1].NumPositionen);
         Assert.Equal("abgeschlossen", details[1].Status);
+    }
+
+    [Fact]
+    public void StopWaitsForTheWorkerAndARestartRunsOnlyTheNewOne()
+    {
+        ProjectsDetailsThread thread = new ProjectsDetailsThread();
+        string file = ProjectFile(45, "Neubau Schule", "Elektro", "offen");
+        for (int i = 0; i < 10; i++)
+        {
+            thread.AddProject(file);
+        }
+        int details = 0, stopped = 0;
+        AutoResetEvent detail = new AutoResetEvent(false);
+        ManualResetEvent finished = new ManualResetEvent(false);
+        thread.ProjectDetail += arg => { Interlocked.Increment(ref details); detail.Set(); Thread.Sleep(50); };
+        thread.ThreadStopped += () => { if (Interlocked.Increment(ref stopped) == 3) finished.Set(); };
+
+        thread.Start();
+        Assert.True(detail.WaitOne(10000));
+        thread.Stop();
+        Thread.Sleep(300);
+        Assert.Equal(1, details);
+        Assert.Equal(1, stopped);
+
+        thread.Start();
+        Assert.True(detail.WaitOne(10000));
+        thread.Start();
+        Assert.True(finished.WaitOne(10000));
+        Thread.Sleep(300);
+        Assert.Equal(12, details);
+        Assert.Equal(3, stopped);
     }
 }

@@ -27,6 +27,8 @@ public class WiaTests
         wia.ImageFormat = WiaAutomation.ImageFormats.PNG;
         Assert.True(wia.GetImageFromUI());
         Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, Head(file + ".PNG", 4));
+        // The systems the tests run on report a version of 6 or above.
+        Assert.True(WiaAutomation.Available);
     }
 
     [Fact]
@@ -55,9 +57,9 @@ public class WiaTests
 static class ModalWindow
 {
     /// <summary>
-    /// Makes a call that opens a modal window, closes that window once it shows, and returns it.
+    /// Makes a call that opens a modal window, hands it to whileShown, closes it once it shows, and returns it.
     /// </summary>
-    public static Form CloseWhenShown(Action call)
+    public static Form CloseWhenShown(Action call, Action<Form> whileShown = null)
     {
         Form shown = null;
         Timer timer = new Timer { Interval = 200 };
@@ -67,6 +69,7 @@ static class ModalWindow
             {
                 timer.Stop();
                 shown = Application.OpenForms[0];
+                whileShown?.Invoke(shown);
                 shown.Close();
             }
         };

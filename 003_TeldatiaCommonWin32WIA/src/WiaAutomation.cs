@@ -34,7 +34,7 @@ namespace Teldatia.Common.Win32.WIA {
 			get {
 				// check for xp
 				OperatingSystem os = Environment.OSVersion;
-				if (os.Version.Major > 6) {
+				if (os.Version.Major >= 6) {
 					return true;
 				}
 				// Version 5.1 with any service pack qualifies; version 5.0 never does.

@@ -120,7 +120,7 @@ namespace Teldatia.Success.Reporting
             SetUpReport(reportPath, dataSet, firmenname, lizenznummer);
             
             // ShowDialog blocks the caller until the viewer window is closed.
-            ReportViewerFrm frm = new ReportViewerFrm(_report);
+            using ReportViewerFrm frm = new ReportViewerFrm(_report);
             frm.ShowDialog();
         }
 

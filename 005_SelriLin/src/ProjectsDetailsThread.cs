@@ -64,8 +64,9 @@ namespace SelriLin
 
 		public void Stop()
 		{
+			Thread workerThread = _workerThread;
 			// A set abort flag means a stop already ran, so repeated calls return here.
-			if (_workerThread == null || _workerThreadAbortFlag)
+			if (workerThread == null || _workerThreadAbortFlag)
 			{
 				return;
 			}
@@ -77,7 +78,7 @@ namespace SelriLin
 			int tick_start = Environment.TickCount;
 
 			// Wait until thread stopped by itself
-			while (_workerThread.ThreadState == System.Threading.ThreadState.Running)
+			while (workerThread.IsAlive)
 			{
 				// Elapsed time is checked after each 100 ms sleep, so abort comes after roughly
 				// 600 ms.
@@ -86,9 +87,9 @@ namespace SelriLin
 				// Abort thread if could not stopped itself in time
 				if (Environment.TickCount - tick_start > timeout_ms)
 				{
-					if (_workerThread.ThreadState == System.Threading.ThreadState.Running)
+					if (workerThread.IsAlive)
 					{
-						_workerThread.Abort();
+						workerThread.Abort();
 					}
 				}
 			}
@@ -135,7 +136,7 @@ namespace SelriLin
 					instr = null;
 
 					// Decode the buffer
-					System.Text.Encoding cp850 = System.Text.Encoding.Default;
+					System.Text.Encoding cp850 = System.Text.Encoding.GetEncoding(850);
 					details = new ProjectDetailEventArg(idx, projectNamePath);
 					// The first four bytes hold a count in machine byte order, less 40; a stored
 					// 45 yields 5 positions.
@@ -166,8 +167,8 @@ namespace SelriLin
 				}
 			}
 
-			// Fire stopped event
-			if (ThreadStopped != null)
+			// Fire stopped event, unless Stop fires it
+			if (ThreadStopped != null && !_workerThreadAbortFlag)
 			{
 				ThreadStopped();
 			}

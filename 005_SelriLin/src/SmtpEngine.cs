@@ -104,10 +104,10 @@ namespace SelriLin
           return -3;
         }
 
-        MailMessage mail = new MailMessage(from, to, subject, body);
+        using MailMessage mail = new MailMessage(from, to, subject, body);
         mail.IsBodyHtml = (bodyFormat == SmtpEngineMailBodyFormat.Html);
         // Port 25 is fixed, and no TLS is enabled.
-        SmtpClient client = new SmtpClient(_smtpServer, 25);
+        using SmtpClient client = new SmtpClient(_smtpServer, 25);
         
         switch (_authenticationMethod)
         {
@@ -171,7 +171,7 @@ namespace SelriLin
         IPHostEntry ipInfo = Dns.GetHostEntry(smtpServerAddress);
         if (ipInfo.AddressList.Length > 0)
         {
-          TcpClient tClient = new TcpClient();
+          using TcpClient tClient = new TcpClient();
           tClient.Connect(smtpServerAddress, 25);
           tClient.Close();
           result = true;
@@ -231,7 +231,7 @@ namespace SelriLin
         string res = reader.ReadLine();
 
         // Authentication for USER
-        string cmd = string.Format("user {0}\n", userName);
+        string cmd = string.Format("user {0}\r\n", userName);
         Byte[] msg = Encoding.ASCII.GetBytes(cmd.ToCharArray());
         stream.Write(msg, 0, msg.Length);
         // Any reply containing "-ERR" counts as a rejection. A null reply, meaning the connection
@@ -247,7 +247,7 @@ namespace SelriLin
         }
 
         // Authentication for PASSWORD
-        cmd = string.Format("pass {0}\n", password);
+        cmd = string.Format("pass {0}\r\n", password);
         msg = Encoding.ASCII.GetBytes(cmd.ToCharArray());
         stream.Write(msg, 0, msg.Length);
         if (reader.ReadLine().IndexOf("-ERR") >= 0)
@@ -262,7 +262,7 @@ namespace SelriLin
 
         // This is just to know how many messages are in the mailbox, it doesn't matter if your mailbox have no
         // messages.
-        cmd = string.Format("stat\n");
+        cmd = string.Format("stat\r\n");
         msg = Encoding.ASCII.GetBytes(cmd.ToCharArray());
         stream.Write(msg, 0, msg.Length);
         // The STAT reply is read and then discarded.

@@ -118,7 +118,7 @@ namespace Teldatia.Common.Mail
                         }
                     }
                     // Port 25 is fixed; the SmtpServer property supplies only the host.
-                    SmtpClient smtp = new SmtpClient(_smtpServer, 25);
+                    using SmtpClient smtp = new SmtpClient(_smtpServer, 25);
                     switch (_authenticationMethod)
                     {
                         case SmtpEngineServerAuthentication.SMTP:     // SMTP authentication
@@ -191,7 +191,7 @@ namespace Teldatia.Common.Mail
                 if (host.AddressList.Length > 0)
                 {
                     // host found, now try to connect
-                    TcpClient tcpc = new TcpClient();
+                    using TcpClient tcpc = new TcpClient();
                     // A successful connect on port 25 counts as valid; no SMTP greeting is read.
                     tcpc.Connect(smtpServerAddress, 25);
                     tcpc.Close();
@@ -229,7 +229,7 @@ namespace Teldatia.Common.Mail
                 streamReader = new StreamReader(networkStream);
                 streamReader.ReadLine();          // Read header
                 // send user name
-                string user = string.Format("user {0}\n", userName);
+                string user = string.Format("user {0}\r\n", userName);
                 byte[] ba1 = Encoding.ASCII.GetBytes(user.ToCharArray());
                 networkStream.Write(ba1, 0, ba1.Length);
                 // check login
@@ -243,7 +243,7 @@ namespace Teldatia.Common.Mail
                     return -1;
                 }
                 // send password
-                string pass = string.Format("pass {0}\n", password);
+                string pass = string.Format("pass {0}\r\n", password);
                 ba1 = Encoding.ASCII.GetBytes(pass.ToCharArray());
                 networkStream.Write(ba1, 0, ba1.Length);
                 // check pass
@@ -257,7 +257,7 @@ namespace Teldatia.Common.Mail
                     return -1;
                 }
                 // all seems fine, figure out how many pending mails there are
-                string cmd = string.Format("stat\n");
+                string cmd = string.Format("stat\r\n");
                 ba1 = Encoding.ASCII.GetBytes(cmd.ToCharArray());
                 networkStream.Write(ba1, 0, ba1.Length);
                 streamReader.ReadLine();

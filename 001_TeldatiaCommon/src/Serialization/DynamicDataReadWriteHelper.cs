@@ -58,6 +58,7 @@ namespace Teldatia.Common.Serialization
             set
             {
                 _position = value;
+                _data = null;
                 _loaded = false;
                 _changed = false;
             }

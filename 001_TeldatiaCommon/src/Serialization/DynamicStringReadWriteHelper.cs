@@ -53,6 +53,7 @@ namespace Teldatia.Common.Serialization
             {
                 // Moving to a new position drops both the loaded text and any unsaved change.
                 _position = value;
+                _text = "";
                 _loaded = false;
                 _changed = false;
             }
@@ -124,8 +125,8 @@ namespace Teldatia.Common.Serialization
         }
         protected void DeSerialize()
         {
-            // Position 0 means nothing is stored, so _loaded stays false and the initial text is
-            // returned.
+            // Position 0 means nothing is stored, so _loaded stays false and the text given to the
+            // constructor, or the empty text after a move, is returned.
             if (_loaded == false && _position > 0)
             {
                 _text = _streamDAL.ReadText(_position, _satzArt, _relink);
